@@ -48,11 +48,7 @@ namespace dump_builder
     /// </summary>
     class TC_Dump
     {
-        /// <summary>
-        /// This field is static, so creating a second TC_Dump changes the sample count that Save
-        /// and GetSummary use in every instance.
-        /// </summary>
-        private static int NumOfSamples;
+        private int NumOfSamples;
 
         private DumpSample[] head;
 

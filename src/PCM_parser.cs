@@ -152,9 +152,8 @@ namespace dump_builder
         private void Parse(byte[] data)
         {
             // BitConverter.ToUInt32 at offset 40 needs bytes 40-43, so at least 44 bytes are
-            // required; a 43-byte file passes this check but throws ArgumentException on that
-            // read.
-            if (data.Length < 43)
+            // required.
+            if (data.Length < 44)
                 throw new InvalidOperationException("Error opening the wav file. Too short heading");
             Head.chunkSize = BitConverter.ToUInt32(data, 4);
             Head.subchunk1Size = BitConverter.ToUInt32(data, 16);
@@ -171,9 +170,8 @@ namespace dump_builder
             if (Head.subchunk1Size != 16)
                 throw new InvalidOperationException("This is not a PCM file");
 
-            // The sum is computed in UInt32. A subchunk2Size near 4 GB wraps around and could get
-            // through this check, then fail on the array allocation or the copy.
-            if (data.Length < (Head.subchunk2Size + 44))
+            // The sum is computed in Int64, so a subchunk2Size near 4 GB cannot wrap around.
+            if (data.Length < (Head.subchunk2Size + 44L))
                 throw new InvalidOperationException("Error opening the wav file. Too short data area");
 
             PCMData = new byte[Head.subchunk2Size];
