@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Xunit;
 
 namespace dump_builder.Tests
@@ -21,8 +22,8 @@ namespace dump_builder.Tests
         {
             var wav = new byte[44 + samples];
             void Put(int at, uint value, int size) => BitConverter.GetBytes(value).AsSpan(0, size).CopyTo(wav.AsSpan(at));
-            "RIFF????WAVEfmt ".Select(c => (byte)c).ToArray().CopyTo(wav, 0);
-            "data".Select(c => (byte)c).ToArray().CopyTo(wav, 36);
+            Encoding.ASCII.GetBytes("RIFF????WAVEfmt ").CopyTo(wav, 0);
+            Encoding.ASCII.GetBytes("data").CopyTo(wav, 36);
             Put(4, (uint)(36 + samples), 4);
             Put(16, fmtSize, 4);
             Put(20, 1, 2);
