@@ -18,7 +18,7 @@ namespace dump_builder.Tests
         public void Dispose() => Directory.Delete(dir, true);
 
         /// <summary>A canonical 44-byte header followed by the samples.</summary>
-        internal static byte[] Wav(int samples, ushort bits = 8, uint rate = 22050, uint fmtSize = 16, uint? declared = null)
+        internal static byte[] Wav(int samples, ushort bits = 8, uint fmtSize = 16, uint? declared = null)
         {
             var wav = new byte[44 + samples];
             void Put(int at, uint value, int size) => BitConverter.GetBytes(value).AsSpan(0, size).CopyTo(wav.AsSpan(at));
@@ -28,8 +28,8 @@ namespace dump_builder.Tests
             Put(16, fmtSize, 4);
             Put(20, 1, 2);
             Put(22, 1, 2);
-            Put(24, rate, 4);
-            Put(28, rate * bits / 8u, 4);
+            Put(24, 22050, 4);
+            Put(28, 22050u * bits / 8, 4);
             Put(32, bits / 8u, 2);
             Put(34, bits, 2);
             Put(40, declared ?? (uint)samples, 4);
