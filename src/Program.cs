@@ -199,7 +199,7 @@ namespace dump_builder
         private static void PutDefConfig(String filename)
         {
             const String conf = "; Test configuration file\r\n" +
-                "; for build TalkingClock_v1.1 dump file\r\n" +
+                "; for build TalkingClock_v2.0 dump file\r\n" +
                 "\r\n" +
                 "SAMPLE_0 =      \"wav\\0.wav\"\r\n" +
                 "SAMPLE_1m =     \"wav\\1m.wav\"\r\n" +
@@ -235,11 +235,28 @@ namespace dump_builder
                 "SAMPLE_minuta = \"wav\\minuta.wav\"\r\n" +
                 "SAMPLE_minuty = \"wav\\minuty.wav\"\r\n" +
                 "SAMPLE_bell =   \"wav\\bell.wav\"\r\n" +
+                "SAMPLE_minus = \"wav\\minus.wav\"\r\n" +
+                "SAMPLE_gradus = \"wav\\gradus.wav\"\r\n" +
+                "SAMPLE_gradusa = \"wav\\gradusa.wav\"\r\n" +
+                "SAMPLE_gradusov = \"wav\\gradusov.wav\"\r\n" +
+                "SAMPLE_temperatura_out = \"wav\\temperatura_out.wav\"\r\n" +
+                "SAMPLE_temperatura_in = \"wav\\temperatura_in.wav\"\r\n" +
                 "SAMPLE_alarm1 = \"wav\\alarm1.wav\"\r\n" +
                 "SAMPLE_alarm2 = \"wav\\alarm2.wav\"\r\n" +
                 "SAMPLE_alarm3 = \"\"\r\n" +
                 "SAMPLE_alarm4 = \"wav\\alarm4.wav\"\r\n" +
                 "SAMPLE_alarm5 = \"wav\\alarm5.wav\"\r\n" +
+                "SAMPLE_alarm6 = \"wav\\alarm6.wav\"\r\n" +
+                "SAMPLE_alarm7 = \"wav\\alarm7.wav\"\r\n" +
+                "SAMPLE_alarm8 = \"wav\\alarm8.wav\"\r\n" +
+                "SAMPLE_alarm9 = \"wav\\alarm9.wav\"\r\n" +
+                "SAMPLE_alarm10 = \"wav\\alarm10.wav\"\r\n" +
+                "SAMPLE_alarm11 = \"wav\\alarm11.wav\"\r\n" +
+                "SAMPLE_alarm12 = \"wav\\alarm12.wav\"\r\n" +
+                "SAMPLE_alarm13 = \"wav\\alarm13.wav\"\r\n" +
+                "SAMPLE_alarm14 = \"wav\\alarm14.wav\"\r\n" +
+                "SAMPLE_alarm15 = \"wav\\alarm15.wav\"\r\n" +
+                "SAMPLE_alarm16 = \"wav\\alarm16.wav\"\r\n" +
                 "\r\n; End of file\r\n";
 
             System.IO.File.WriteAllText(filename, conf);

@@ -89,6 +89,9 @@ namespace dump_builder.Tests
 
             Assert.Contains("Configuration file \"config.txt\" not found!", output);
             Assert.Contains("SAMPLE_alarm3 = \"\"", File.ReadAllText(Path.Combine(dir, "test_config.txt")));
+            var sample = new ConfigReader();
+            sample.Load(Path.Combine(dir, "test_config.txt"));
+            Assert.DoesNotContain(null, typeof(ConfigReader).GetFields().Select(f => f.GetValue(sample)));
             Assert.False(File.Exists(Path.Combine(dir, "config.txt")));
             Assert.False(File.Exists(Path.Combine(dir, "dump.bin")));
         }
